@@ -110,6 +110,12 @@ RequestInterstitial();    }
     }
     public static void HandleRewardBasedVideoClosed(object sender, EventArgs args) //rewarded reklam kapatýldý
     {
+        // Each video's handlers, from the shop or the revive offer, run for that video alone.
+        RewardVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
+        RewardVideo.OnAdRewarded -= HandleRewardBasedVideoRewardedRevive;
+        RewardVideo.OnAdLeavingApplication -= HandleRewardBasedVideoLeftApplication;
+        RewardVideo.OnAdLeavingApplication -= HandleRewardBasedVideoLeftApplicationRevive;
+        RewardVideo.OnAdClosed -= HandleRewardBasedVideoClosed;
         RequestRewardVideo(); //Yeni Reklam hazýrlama
     }
     /// <summary>

@@ -69,6 +69,16 @@ public class EnemyController : MonoBehaviour
         }
     }
 
+    // A wrecked or pooled car gives its arrow back.
+    void OnDisable()
+    {
+        if (Indicator != null)
+        {
+            Indicator.gameObject.SetActive(false);
+            Indicator = null;
+        }
+    }
+
     Transform SpawnIndicator()
     {
         foreach (Transform trsIndicator in Indicators)

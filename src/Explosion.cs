@@ -5,13 +5,13 @@ public class Explosion : MonoBehaviour
     float Count;
     void Start()
     {
-
+        Count = gameObject.GetComponent<ParticleSystem>().main.duration;
     }
 
     /// <summary>
-    /// Count holds the particle duration for the next activation; it counts down while the object
-    /// is active, then the object switches itself off so the pool can reuse it. On the first
-    /// activation Count is 0, so it is disabled on its first frame.
+    /// Count holds the particle duration, set by Start for the first activation and on switching off
+    /// for the next; it counts down while the object is active, then the object switches itself off
+    /// so the pool can reuse it.
     /// </summary>
     void Update()
     {

@@ -205,11 +205,6 @@ public class GameManager : MonoBehaviour
                     }
                     SetActiceObject(Enemies, false);
                     UI.ReviveMenu.gameObject.SetActive(true);
-                    // Handlers are added on every revive offer and never removed here, so repeated
-                    // runs can stack duplicate subscriptions.
-                    Admob.RewardVideo.OnAdRewarded += new EventHandler<Reward>(Admob.HandleRewardBasedVideoRewardedRevive);
-                    Admob.RewardVideo.OnAdLeavingApplication += new EventHandler<EventArgs>(Admob.HandleRewardBasedVideoLeftApplicationRevive);
-                    Admob.RewardVideo.OnAdClosed += new EventHandler<EventArgs>(Admob.HandleRewardBasedVideoClosed);
                 }
                 else
                 {
@@ -544,6 +539,10 @@ public class GameManager : MonoBehaviour
     {
         if (Admob.RewardVideo.IsLoaded())
         {
+            // The revive handlers are added for this video only; closing it removes them.
+            Admob.RewardVideo.OnAdRewarded += new EventHandler<Reward>(Admob.HandleRewardBasedVideoRewardedRevive);
+            Admob.RewardVideo.OnAdLeavingApplication += new EventHandler<EventArgs>(Admob.HandleRewardBasedVideoLeftApplicationRevive);
+            Admob.RewardVideo.OnAdClosed += new EventHandler<EventArgs>(Admob.HandleRewardBasedVideoClosed);
             Admob.RewardVideo.Show();
         }
     }

@@ -71,20 +71,11 @@ public class ShopManager : MonoBehaviour {
     // Update is called once per frame
     void Update()
     {
-        if (VideoButton.gameObject.activeSelf)
+        if (VideoButton.gameObject.activeSelf && PlayerPrefs.GetInt("CarActive" + CarNumber) != 0)
         {
-            if (PlayerPrefs.GetInt("CarActive" + CarNumber) == 0)
-            { 
-                Admob.RewardVideo.OnAdRewarded += Admob.HandleRewardBasedVideoRewarded;
-                Admob.RewardVideo.OnAdLeavingApplication += Admob.HandleRewardBasedVideoLeftApplication;
-                Admob.RewardVideo.OnAdClosed += Admob.HandleRewardBasedVideoClosed;
-            }
-            else
-            {
-                // Once this car's unlock flag is set, the video button gives way to Select.
-                SelectButton.gameObject.SetActive(true);
-                VideoButton.gameObject.SetActive(false);
-            }
+            // Once this car's unlock flag is set, the video button gives way to Select.
+            SelectButton.gameObject.SetActive(true);
+            VideoButton.gameObject.SetActive(false);
         }
         foreach (Touch Touch1 in Input.touches)
         {
@@ -186,6 +177,10 @@ public class ShopManager : MonoBehaviour {
     {
         if (Admob.RewardVideo.IsLoaded())
         {
+            // The unlock handlers are added for this video only; closing it removes them.
+            Admob.RewardVideo.OnAdRewarded += Admob.HandleRewardBasedVideoRewarded;
+            Admob.RewardVideo.OnAdLeavingApplication += Admob.HandleRewardBasedVideoLeftApplication;
+            Admob.RewardVideo.OnAdClosed += Admob.HandleRewardBasedVideoClosed;
             Admob.ShowRewardVideo();
         } else
         {
