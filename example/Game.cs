@@ -363,7 +363,8 @@ namespace Example
             if (Scene == "Shop")
             {
                 int car = Enumerable.Range(0, Shop.Player.childCount - 1).First(i => Shop.Player.GetChild(i).gameObject.activeSelf);
-                return screen + Environment.NewLine + "car " + car + " heading " + Heading(Shop.Player);
+                return screen + Environment.NewLine + "car " + car + " heading " + Heading(Shop.Player)
+                    + (Shop.CoinHad.GetComponent<Animation>().isPlaying ? " | coin warning" : "");
             }
             Transform player = Manager.Player.transform;
             Transform model = player.Children.FirstOrDefault();

@@ -1,5 +1,3 @@
-using System;
-using Example;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
@@ -46,8 +44,9 @@ public class ShopTests : Play
         Assert.Contains("Coin \"50\"", screen);
         Assert.Equal(50, PlayerPrefs.GetInt("Coin"));
         Assert.Equal(1, PlayerPrefs.GetInt("CarActive2"));
-        Assert.DoesNotContain("BuyTable", Panels(Do(Next, "wait 1.4", "press PressBuyButton")));
-        Assert.True(Game.Shop.CoinHad.GetComponent<Animation>().isPlaying);
+        screen = Do(Next, "wait 1.4", "press PressBuyButton");
+        Assert.DoesNotContain("BuyTable", Panels(screen));
+        Assert.EndsWith("coin warning", screen);
     }
 
     [Fact]

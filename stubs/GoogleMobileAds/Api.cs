@@ -66,38 +66,53 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    // An ad that is loaded once requested and used up when shown.
+    public abstract class LoadedAd
     {
         bool loaded;
-
-        public InterstitialAd(string adUnitId)
-        {
-        }
-
-        public void LoadAd(AdRequest request)
-        {
-            loaded = true;
-        }
 
         public bool IsLoaded()
         {
             return loaded;
         }
 
-        public void Show()
+        protected void Load()
         {
-            if (loaded)
+            loaded = true;
+        }
+
+        protected bool Use(string name)
+        {
+            if (!loaded)
             {
-                loaded = false;
-                Console.WriteLine("ad: interstitial shown");
+                return false;
             }
+            loaded = false;
+            Console.WriteLine("ad: " + name + " shown");
+            return true;
         }
     }
 
-    public class RewardBasedVideoAd
+    public class InterstitialAd : LoadedAd
+    {
+        public InterstitialAd(string adUnitId)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load();
+        }
+
+        public void Show()
+        {
+            Use("interstitial");
+        }
+    }
+
+    public class RewardBasedVideoAd : LoadedAd
     {
         static RewardBasedVideoAd instance;
-        bool loaded;
 
         public static RewardBasedVideoAd Instance { get { return instance ?? (instance = new RewardBasedVideoAd()); } }
 
@@ -107,20 +122,13 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            loaded = true;
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
+            Load();
         }
 
         public void Show()
         {
-            if (loaded)
+            if (Use("rewarded video"))
             {
-                loaded = false;
-                Console.WriteLine("ad: rewarded video shown");
                 OnAdRewarded?.Invoke(this, new Reward());
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             }

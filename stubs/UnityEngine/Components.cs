@@ -163,11 +163,6 @@ namespace UnityEngine
     {
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
-        public bool GetBool(string name)
-        {
-            return bools.ContainsKey(name) && bools[name];
-        }
-
         public void SetBool(string name, bool value)
         {
             bools[name] = value;
