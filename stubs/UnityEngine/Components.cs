@@ -62,6 +62,7 @@ namespace UnityEngine
             }
             List<Collider> colliders = live.Select(o => o.GetComponent<Collider>()).Where(c => c != null && c.enabled).ToList();
             HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+            List<(Collider, Collider)> began = new List<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
@@ -71,10 +72,13 @@ namespace UnityEngine
                     if ((a.GetComponent<Rigidbody>() != null || b.GetComponent<Rigidbody>() != null) && a.Touches(b))
                     {
                         touching.Add((a, b));
+                        if (!e.Contacts.Contains((a, b)))
+                        {
+                            began.Add((a, b));
+                        }
                     }
                 }
             }
-            List<(Collider, Collider)> began = touching.Where(pair => !e.Contacts.Contains(pair)).ToList();
             e.Contacts = touching;
             foreach ((Collider a, Collider b) in began)
             {
