@@ -17,8 +17,7 @@ namespace Example
         public static string Scene;
         public static GameManager Manager;
         public static ShopManager Shop;
-        static Dictionary<string, GameObject> Buttons;
-        static Dictionary<string, Action> Presses;
+        static Dictionary<string, (GameObject Shown, Action Press)> Buttons;
         static List<GameObject> Panels;
         static List<Text> Texts;
 
@@ -42,8 +41,7 @@ namespace Example
         static void Build(string scene)
         {
             Scene = scene;
-            Buttons = new Dictionary<string, GameObject>();
-            Presses = new Dictionary<string, Action>();
+            Buttons = new Dictionary<string, (GameObject, Action)>();
             Panels = new List<GameObject>();
             Texts = new List<Text>();
             if (scene == "Shop")
@@ -76,9 +74,9 @@ namespace Example
 
         static GameObject Button(GameObject panel, string method, Action press)
         {
-            Buttons[method] = Make(method, panel);
-            Presses[method] = press;
-            return Buttons[method];
+            GameObject button = Make(method, panel);
+            Buttons[method] = (button, press);
+            return button;
         }
 
         static Text Label(string name, GameObject parent, string text = "")
@@ -100,7 +98,6 @@ namespace Example
         static void BuildGamePlay()
         {
             GameManager manager = null;
-            GameObject player = Make("Player");
             GameObject assets = Make("Prefabs", null, false);
             Object[] cars = new Object[4];
             for (int i = 0; i < cars.Length; i++)
@@ -138,6 +135,7 @@ namespace Example
                 explosion.AddComponent<Explosion>();
             }
 
+            GameObject player = Make("Player");
             player.tag = "Player";
             player.AddComponent<Rigidbody>().drag = 2f;
             player.AddComponent<Collider>().size = new Vector3(2f, 1f, 4f);
@@ -298,6 +296,7 @@ namespace Example
             string arg = words.Length == 2 ? words[1] : null;
             float number;
             bool isNumber = float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+            Transform toggle = Scene != "GamePlay" ? null : verb == "music" ? Manager.UI.MusicButton : verb == "sound" ? Manager.UI.SoundButton : null;
             if (words.Length == 1 && verb == "tap")
             {
                 Touch(TouchPhase.Began, Screen.width * 0.75f, Screen.height * 0.25f);
@@ -325,14 +324,14 @@ namespace Example
                 }
                 Touch(TouchPhase.Ended, Screen.width / 2f + number, Screen.height / 2f);
             }
-            else if (verb == "press" && arg != null && Buttons.ContainsKey(arg) && Buttons[arg].activeInHierarchy)
+            else if (verb == "press" && arg != null && Buttons.ContainsKey(arg) && Buttons[arg].Shown.activeInHierarchy)
             {
-                Presses[arg]();
+                Buttons[arg].Press();
                 Engine.Step();
             }
-            else if ((verb == "music" || verb == "sound") && (arg == "on" || arg == "off") && Scene == "GamePlay" && Panels.Any(p => p.name == "SettingMenu" && p.activeInHierarchy))
+            else if (toggle != null && toggle.gameObject.activeInHierarchy && (arg == "on" || arg == "off"))
             {
-                Panels.First(p => p.name == "SettingMenu").transform.GetChild(verb == "music" ? 0 : 1).GetComponent<Toggle>().isOn = arg == "on";
+                toggle.GetComponent<Toggle>().isOn = arg == "on";
                 Engine.Step();
             }
             else if (words.Length != 1 || verb != "show")
@@ -358,7 +357,7 @@ namespace Example
         {
             string screen = Scene
                 + " | panels:" + string.Concat(Panels.Where(p => p.activeInHierarchy).Select(p => " " + p.name))
-                + " | buttons:" + string.Concat(Buttons.Where(b => b.Value.activeInHierarchy).Select(b => " " + b.Key))
+                + " | buttons:" + string.Concat(Buttons.Where(b => b.Value.Shown.activeInHierarchy).Select(b => " " + b.Key))
                 + " |" + string.Concat(Texts.Where(t => t.gameObject.activeInHierarchy).Select(t => " " + t.gameObject.name + " \"" + t.text + "\""));
             if (Scene == "Shop")
             {

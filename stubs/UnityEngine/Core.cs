@@ -491,28 +491,19 @@ namespace UnityEngine
             obj.transform.SetParent(null);
         }
 
-        static IEnumerable<MonoBehaviour> Running(List<GameObject> objects)
-        {
-            return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.Components.OfType<MonoBehaviour>().ToList()).Where(b => b.enabled);
-        }
-
-        // One frame: Start, physics, Update, coroutines and invokes, then destroys and scene loads.
+        // One frame: physics, Start (the first time) and Update, coroutines and invokes, then destroys
+        // and scene loads.
         internal static void Step()
         {
             Engine e = Now;
             e.Frames++;
             e.DeltaTime = Frame * e.TimeScale;
             e.Time += e.DeltaTime;
-            List<GameObject> objects = e.Objects.ToList();
-            foreach (MonoBehaviour behaviour in Running(objects).Where(b => !b.Started).ToList())
-            {
-                behaviour.Started = true;
-                Send(behaviour, "Start");
-            }
+            List<MonoBehaviour> behaviours = e.Objects.SelectMany(o => o.Components.OfType<MonoBehaviour>()).ToList();
             Physics.Step(e.DeltaTime);
-            foreach (MonoBehaviour behaviour in Running(objects).ToList())
+            foreach (MonoBehaviour behaviour in behaviours)
             {
-                if (!behaviour.gameObject.Destroyed && behaviour.gameObject.activeInHierarchy && behaviour.enabled)
+                if (behaviour.gameObject.activeInHierarchy && behaviour.enabled)
                 {
                     if (!behaviour.Started)
                     {
