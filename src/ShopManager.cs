@@ -62,7 +62,7 @@ public class ShopManager : MonoBehaviour {
         {
             Backbutton.gameObject.SetActive(true);
         }
-        if (PlayerPrefs.GetInt("CarActive" + 2) == 0) {
+        if (PlayerPrefs.GetInt("CarActive" + 1) == 0) {
             Admob.RequestRewardVideo();
         }
 

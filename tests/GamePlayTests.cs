@@ -108,12 +108,17 @@ public class GamePlayTests : Play
         Assert.Equal(29f, Away(police[0]), 2);
         for (int i = 0; i < 2; i++)
         {
-            police[i].position = Car.position + new Vector3(i * 3f - 1.5f, 0f, 20f);
-            police[i].GetComponent<Rigidbody>().velocity = new Vector3();
+            police[i].position = Car.position + new Vector3(0f, 0f, 25f + i * 3f);
+            police[i].GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, i * -40f);
             police[i].GetComponent<EnemyController>().Level = 1;
             police[i].GetComponent<EnemyController>().RunSpeed = 20f;
         }
-        Do("wait 1");
+        for (int i = 0; i < 60 && Active(Game.Manager.Explosion.transform).Length == 0; i++)
+        {
+            Do("wait 0.02");
+        }
+        Assert.InRange(Active(Game.Manager.UI.Indicators).Length, 0, Active(Game.Manager.Enemies).Length);
+        Do("wait 0.1");
         Assert.Equal(2, Active(Game.Manager.Explosion.transform).Length);
         Assert.Equal(2, Printed("sound: CrashSound"));
     }

@@ -57,7 +57,9 @@ public class ShopTests : Play
         RewardBasedVideoAd.Instance.Show();
         Assert.Contains("ErrorTable", Panels(Do("press RewardVideo")));
         Assert.DoesNotContain("ErrorTable", Panels(Do("press Retry")));
-        Launch();
+        PlayerPrefs.SetInt("CarActive2", 1);
+        Do("press goHome");
+        RewardBasedVideoAd.Instance.Show();
         Assert.Contains("buttons: PressNext PressBack SelectCar goHome |", Do("press GotoShop", Next, "wait 1.4", "press RewardVideo"));
         Assert.Equal(1, PlayerPrefs.GetInt("CarActive1"));
     }
