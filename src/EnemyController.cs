@@ -152,10 +152,9 @@ public class EnemyController : MonoBehaviour
             int Angle = Random.Range(0, 360);
             Vector3 movePos = new Vector3();
 
-            // 0.017453292 is pi/180 and turns degrees into radians. With a radius of 30 and an
-            // angle of 90, the offset is (29, 0) in x and z.
-            movePos.x = Player.transform.position.x + (SpawnRadius - 1f) * Mathf.Sin(Angle * 0.017453292f);
-            movePos.z = Player.transform.position.z + (SpawnRadius - 1f) * Mathf.Cos(Angle * 0.017453292f);
+            // With a radius of 30 and an angle of 90, the offset is (29, 0) in x and z.
+            movePos.x = Player.transform.position.x + (SpawnRadius - 1f) * Mathf.Sin(Angle * Mathf.Deg2Rad);
+            movePos.z = Player.transform.position.z + (SpawnRadius - 1f) * Mathf.Cos(Angle * Mathf.Deg2Rad);
 
             transform.position = new Vector3(movePos.x, 0f, movePos.z);
             Inside = false;

@@ -412,8 +412,8 @@ public class GameManager : MonoBehaviour
                     int Angle = Random.Range(0, 360);
                     Vector3 movePos = new Vector3();
 
-                    movePos.x = Player.transform.position.x + (Enemy.gameObject.GetComponent<EnemyController>().SpawnRadius - 1) * Mathf.Sin(Angle * 0.017453292f);
-                    movePos.z = Player.transform.position.z + (Enemy.gameObject.GetComponent<EnemyController>().SpawnRadius - 1) * Mathf.Cos(Angle * 0.017453292f);
+                    movePos.x = Player.transform.position.x + (Enemy.gameObject.GetComponent<EnemyController>().SpawnRadius - 1) * Mathf.Sin(Angle * Mathf.Deg2Rad);
+                    movePos.z = Player.transform.position.z + (Enemy.gameObject.GetComponent<EnemyController>().SpawnRadius - 1) * Mathf.Cos(Angle * Mathf.Deg2Rad);
 
                     Enemy.transform.position = new Vector3(movePos.x, 0f, movePos.z);
                     Enemy.gameObject.SetActive(true);
@@ -450,13 +450,13 @@ public class GameManager : MonoBehaviour
                 Vector3 movePos = new Vector3();
                 if (Rad == 0)
                 {
-                    movePos.x = Player.transform.position.x + Random.Range(5, 35) * Mathf.Sin(Angle * 0.017453292f);
-                    movePos.z = Player.transform.position.z + Random.Range(5, 35) * Mathf.Cos(Angle * 0.017453292f);
+                    movePos.x = Player.transform.position.x + Random.Range(5, 35) * Mathf.Sin(Angle * Mathf.Deg2Rad);
+                    movePos.z = Player.transform.position.z + Random.Range(5, 35) * Mathf.Cos(Angle * Mathf.Deg2Rad);
                 }
                 else
                 {
-                    movePos.x = Player.transform.position.x + Rad * Mathf.Sin(Angle * 0.017453292f);
-                    movePos.z = Player.transform.position.z + Rad * Mathf.Cos(Angle * 0.017453292f);
+                    movePos.x = Player.transform.position.x + Rad * Mathf.Sin(Angle * Mathf.Deg2Rad);
+                    movePos.z = Player.transform.position.z + Rad * Mathf.Cos(Angle * Mathf.Deg2Rad);
                 }
 
                 CoinObject.transform.position = new Vector3(movePos.x, CoinObject.transform.position.y, movePos.z);
