@@ -30,7 +30,7 @@ public class EnemyController : MonoBehaviour
         {
 
             AudioController.PlaySoundCrash++;
-            Explosing();
+            SpawnExplosion();
             gameObject.SetActive(false);
         }
     }
@@ -48,7 +48,7 @@ public class EnemyController : MonoBehaviour
 
     }
 
-    void Explosing()
+    void SpawnExplosion()
     {
         Transform Exploses = null;
         // Reuses the first inactive pooled explosion; if every one is already playing, no effect

@@ -203,7 +203,7 @@ public class GameManager : MonoBehaviour
                     {
                         trsIndicator.gameObject.SetActive(false);
                     }
-                    SetActiceObject(Enemies, false);
+                    SetActiveObject(Enemies, false);
                     UI.ReviveMenu.gameObject.SetActive(true);
                 }
                 else
@@ -331,7 +331,7 @@ public class GameManager : MonoBehaviour
     /// The delay lets the restart settle, and the ad is skipped if the player has already begun a
     /// new run.
     /// </summary>
-    IEnumerator Showintertitial()
+    IEnumerator ShowInterstitial()
     {
         yield return new WaitForSeconds(2f);
         if (!Playing)
@@ -352,9 +352,9 @@ public class GameManager : MonoBehaviour
 
         // This disables the container and every coin, then re-enables only the container, so
         // SpawnCoin can find all the coins inactive.
-        SetActiceObject(Coins, false);
+        SetActiveObject(Coins, false);
         Coins.gameObject.SetActive(true);
-        SetActiceObject(Enemies, false);
+        SetActiveObject(Enemies, false);
         if (Tutorial == 0)
         {
             Tutorial = 1;
@@ -373,7 +373,7 @@ public class GameManager : MonoBehaviour
             PlayerPrefs.SetFloat("Best", BestTime);
         }
         Admob.RequestBanner();
-        StartCoroutine(Showintertitial());
+        StartCoroutine(ShowInterstitial());
         if (Tutorial == 1)
         {
             UI.MenuGame.gameObject.SetActive(true);
@@ -387,7 +387,7 @@ public class GameManager : MonoBehaviour
 
     }
 
-    void SetActiceObject(Transform trsObject, bool isActive)
+    void SetActiveObject(Transform trsObject, bool isActive)
     {
         trsObject.gameObject.SetActive(isActive);
         foreach (Transform trs in trsObject)

@@ -32,12 +32,12 @@ public class PlayerController : MonoBehaviour
         {
             AudioController.PlaySoundCrash++;
             Body.isKinematic = true;
-            SpanwExplosion();
+            SpawnExplosion();
             GameManager.Playing = false;
             gameObject.SetActive(false);
         }
     }
-    void SpanwExplosion()
+    void SpawnExplosion()
     {
         Transform Exploses = null;
         foreach (Transform Explosion in Explosion)
