@@ -41,8 +41,7 @@ public class Database : MonoBehaviour
 
     public static void UpdateDB(float BestTime)
     {   //Updateleme
-        IDbConnection dbconn = null;
-        dbconn = OpenDB();
+        IDbConnection dbconn = OpenDB();
 
         using (IDbCommand cmd = dbconn.CreateCommand())
         {
@@ -58,8 +57,7 @@ public class Database : MonoBehaviour
     }
     public static float ReadDB()
     {
-        IDbConnection dbconn = null;
-        dbconn = OpenDB();//açýcak
+        IDbConnection dbconn = OpenDB();//açýcak
         using (IDbCommand cmd = dbconn.CreateCommand())
         {
 

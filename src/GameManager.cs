@@ -540,9 +540,9 @@ public class GameManager : MonoBehaviour
         if (Admob.RewardVideo.IsLoaded())
         {
             // The revive handlers are added for this video only; closing it removes them.
-            Admob.RewardVideo.OnAdRewarded += new EventHandler<Reward>(Admob.HandleRewardBasedVideoRewardedRevive);
-            Admob.RewardVideo.OnAdLeavingApplication += new EventHandler<EventArgs>(Admob.HandleRewardBasedVideoLeftApplicationRevive);
-            Admob.RewardVideo.OnAdClosed += new EventHandler<EventArgs>(Admob.HandleRewardBasedVideoClosed);
+            Admob.RewardVideo.OnAdRewarded += Admob.HandleRewardBasedVideoRewardedRevive;
+            Admob.RewardVideo.OnAdLeavingApplication += Admob.HandleRewardBasedVideoLeftApplicationRevive;
+            Admob.RewardVideo.OnAdClosed += Admob.HandleRewardBasedVideoClosed;
             Admob.RewardVideo.Show();
         }
     }

@@ -44,13 +44,13 @@ public class PlayerController : MonoBehaviour
         {
             if (Explosion.gameObject.activeSelf == false)
             {
-                Exploses = Explosion.gameObject.transform;
+                Exploses = Explosion;
                 break;
             }
         }
         if (Exploses != null)
         {
-            Exploses.gameObject.transform.position = new Vector3(transform.position.x, Exploses.transform.position.y, transform.position.z);
+            Exploses.position = new Vector3(transform.position.x, Exploses.position.y, transform.position.z);
             Exploses.gameObject.SetActive(true);
             Exploses.GetComponent<ParticleSystem>().Play(true);
         }
